@@ -1,0 +1,28 @@
+using UnityEngine;
+
+public class UiTargetFollow : MonoBehaviour {
+	public Transform targetUi;
+	[HideInInspector]
+	public Transform transform;
+
+	Camera mainCam;
+
+	public float up = 2;
+
+	// Use this for initialization
+	void Start () {
+		transform = gameObject.GetComponent<Transform>();
+		mainCam = Camera.main;
+	}
+	
+	// Update is called once per frame
+	void Update () {
+		Vector3 TTT = mainCam.WorldToViewportPoint(transform.position + Vector3.up * up);
+
+		Vector3 TTTT = UICamera.mainCamera.ViewportToWorldPoint(TTT);
+
+		if(targetUi){
+			targetUi.position = TTTT;
+		}
+	}
+}
