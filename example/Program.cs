@@ -1,4 +1,4 @@
-// The Unity host's part: builds the scene's objects as the editor saved them, runs frames and prints the screen.
+// The Unity host's part: builds the saved scene, runs frames and prints the screen.
 using System.Linq;
 using UnityEngine;
 using CodeStage.AntiCheat.ObscuredTypes;

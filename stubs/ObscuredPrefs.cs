@@ -1,4 +1,4 @@
-// Stand-in for the Anti-Cheat Toolkit's ObscuredPrefs: the values are kept in memory.
+// Stand-in for the Anti-Cheat Toolkit's ObscuredPrefs, kept in memory.
 using System.Collections.Generic;
 
 namespace CodeStage.AntiCheat.ObscuredTypes {

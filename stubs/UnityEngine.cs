@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: the members these scripts call, and the frame step that the host runs.
+// Stand-in for the Unity engine: the members these scripts call, and the host's frame step.
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -261,7 +261,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void FriendRowsDeleteAddBackAndGo(){
+	public void FriendRowsDeleteAndAddBack(){
 		Room();
 		FriendListItem[] rows = Object.FindObjectsOfType<FriendListItem>();
 		rows[1].OnDelete();
@@ -270,7 +270,12 @@ public class JobTests {
 		rows[1].OnAdd();
 		Assert.True(rows[1].adButtons[0].activeSelf);
 		Assert.Equal(("toto04/kiki03", "Toto/Kiki"), Friends());
-		rows[0].OnGoButton();
+	}
+
+	[Fact]
+	public void GoChangesToTheFriendsServer(){
+		Room();
+		Object.FindObjectsOfType<FriendListItem>()[0].OnGoButton();
 		Assert.Equal((2, "Field2"), (GetInt("MapSelectIndex0"), Application.loadedLevelName));
 	}
 }
