@@ -24,6 +24,7 @@ public class ttttt : MonoBehaviour {
 		{ 
 			currentdistance = Vector3.Distance(MonsterCollider.bounds.center , hit.point);
 		}
+		else return;
 
 		Quaternion slopeRotation = Quaternion.FromToRotation(transform.up, hit.normal) * transform.rotation;
 		transform.rotation = Quaternion.Lerp(transform.rotation, slopeRotation, Time.deltaTime*5);

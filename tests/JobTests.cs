@@ -82,14 +82,16 @@ public class JobTests {
 
 	[Fact]
 	public void MonsterKeepsToTheSlopeOfTheGround(){
-		var ground = new GameObject("Ground").AddComponent<BoxCollider>();
-		ground.size = new Vector3(20f, 1f, 20f);
-		ground.center = new Vector3(0f, -0.5f, 0f);
 		var monster = new GameObject("Monster");
 		monster.AddComponent<BoxCollider>();
 		monster.AddComponent<ttttt>();
 		monster.transform.position = new Vector3(0f, 4f, 0f);
 		monster.transform.rotation = Quaternion.FromToRotation(Vector3.up, new Vector3(0.3f, 1f, 0f));
+		Engine.Run(1f);
+		Assert.Equal(4f, monster.transform.position.y);
+		var ground = new GameObject("Ground").AddComponent<BoxCollider>();
+		ground.size = new Vector3(20f, 1f, 20f);
+		ground.center = new Vector3(0f, -0.5f, 0f);
 		Engine.Run(2f);
 		Assert.Equal(1.5f, monster.transform.position.y, 2);
 		Assert.Equal(1f, monster.transform.up.y, 3);
