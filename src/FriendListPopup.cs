@@ -26,7 +26,7 @@ public class FriendListPopup : MonoBehaviour {
 	}
 
 	void Start(){
-		slot = (int)GameManager.instans.slot;
+		slot = GameManager.instans.slot;
 		infoLabels[0].text = ObscuredPrefs.GetString("PlayerName" + slot);
 	}
 

@@ -38,7 +38,7 @@ public class FriendPhotonObject : Photon.MonoBehaviour {
 		chidsObj.transform.parent = FriendListPopup.instans.gridObj;
 		chidsObj.transform.localScale = Vector3.one;
 
-		slot = (int)GameManager.instans.slot;
+		slot = GameManager.instans.slot;
 		chidsObj.GetComponent<UIDragScrollView>().scrollView = FriendListPopup.instans.gridObj.parent.GetComponent<UIScrollView>();
 
 		mySex = ObscuredPrefs.GetInt("PlayerSex" + slot);
@@ -159,7 +159,7 @@ public class FriendPhotonObject : Photon.MonoBehaviour {
 
 			playerVid = (int)stream.ReceiveNext();
 
-			if((bool)TagManager.instans.isZombiePlayer != isZombie){
+			if(TagManager.instans.isZombiePlayer != isZombie){
 				chidsObj.SetActive(false);
 			}else{
 				if(isMyBabyOn){
