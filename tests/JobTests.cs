@@ -84,7 +84,7 @@ public class JobTests {
 	public void MonsterKeepsToTheSlopeOfTheGround(){
 		var monster = new GameObject("Monster");
 		monster.AddComponent<BoxCollider>();
-		monster.AddComponent<ttttt>();
+		monster.AddComponent<GroundAlign>();
 		monster.transform.position = new Vector3(0f, 4f, 0f);
 		monster.transform.rotation = Quaternion.FromToRotation(Vector3.up, new Vector3(0.3f, 1f, 0f));
 		Engine.Run(1f);

@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public class ttttt : MonoBehaviour {
+public class GroundAlign : MonoBehaviour {
 	
 	private BoxCollider MonsterCollider;
 	
