@@ -17,12 +17,12 @@ public class UiTargetFollow : MonoBehaviour {
 	
 	// Update is called once per frame
 	void Update () {
-		Vector3 TTT = mainCam.WorldToViewportPoint(transform.position + Vector3.up * up);
+		Vector3 viewPos = mainCam.WorldToViewportPoint(transform.position + Vector3.up * up);
 
-		Vector3 TTTT = UICamera.mainCamera.ViewportToWorldPoint(TTT);
+		Vector3 uiPos = UICamera.mainCamera.ViewportToWorldPoint(viewPos);
 
 		if(targetUi){
-			targetUi.position = TTTT;
+			targetUi.position = uiPos;
 		}
 	}
 }
