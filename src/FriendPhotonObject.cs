@@ -220,7 +220,7 @@ public class FriendPhotonObject : Photon.MonoBehaviour {
 		likeOnBtn.SetActive(false);
 		likeOffBtn.SetActive(true);
 
-		isBed = true;
+		isBad = true;
 		badOnBtn.SetActive(false);
 		badOffBtn.SetActive(true);
 
@@ -246,13 +246,13 @@ public class FriendPhotonObject : Photon.MonoBehaviour {
 	public GameObject badOnBtn;
 	public GameObject badOffBtn;
 
-	private bool isBed;
+	private bool isBad;
 
 	public void OnBed(){
-		if(isBed)
+		if(isBad)
 			return;
 
-		isBed = true;
+		isBad = true;
 		badOnBtn.SetActive(false);
 		badOffBtn.SetActive(true);
 
